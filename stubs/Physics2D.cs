@@ -329,7 +329,7 @@ namespace UnityEngine
                         messages.Add((b, "OnTriggerEnter2D", a));
                         continue;
                     }
-                    bool da = ra && !ra.isKinematic, db = rb && !rb.isKinematic;
+                    bool da = Movable(ra), db = Movable(rb);
                     if (depth <= -skin || (!da && !db)) continue;
                     var va = ra ? ra.velocity : Vector2.zero;
                     var vb = rb ? rb.velocity : Vector2.zero;
@@ -354,6 +354,11 @@ namespace UnityEngine
             touching = nowTouching;
             overlapping = nowOverlapping;
             foreach (var (to, name, arg) in messages) Send(to, name, arg);
+        }
+
+        static bool Movable(Rigidbody2D rb)
+        {
+            return rb && !rb.isKinematic && (rb.constraints & RigidbodyConstraints2D.FreezePosition) != RigidbodyConstraints2D.FreezePosition;
         }
 
         static void Separate(Rigidbody2D rb, Vector2 n, float depth)
