@@ -19,7 +19,7 @@ public class MovementTests
         Level.Run(20);
     }
 
-    static void Aim(Vector2 world)
+    internal static void Aim(Vector2 world)
     {
         var view = Camera.main.WorldToViewportPoint(world);
         Host.Mouse(new Vector3(view.x * Screen.width, view.y * Screen.height));
