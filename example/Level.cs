@@ -154,6 +154,28 @@ public static class Level
         return timer;
     }
 
+    /// <summary>A fish: its patrol between two points, and its charge at the target, timed by "Charge" and "Cooldown".</summary>
+    public static GameObject Fish(GameObject target, BasicEnemyData data, AudioManager audio, Vector2 position)
+    {
+        var fishObject = Box("Fish", position, new Vector2(1f, 0.5f), "Enemy", HookableLayer, true);
+        fishObject.AddComponent<Animator>();
+        var body = fishObject.AddComponent<Rigidbody2D>();
+        body.gravityScale = 0f;
+        body.drag = 3f;
+        var patrol = fishObject.AddComponent<PointPatrol>();
+        patrol.target = target;
+        patrol.data = data;
+        patrol.patrolPoints = new List<Vector3> { position - new Vector2(4f, 0f), position + new Vector2(4f, 0f) };
+        var attack = fishObject.AddComponent<ChargedAttack>();
+        attack.target = target;
+        attack.data = data;
+        attack.chargeForce = 1000f;
+        attack.audioManager = audio;
+        AddTimer(fishObject, "Charge", 1f, 0, attack.Charge);
+        AddTimer(fishObject, "Cooldown", 2f, 0, attack.Cooldown);
+        return fishObject;
+    }
+
     /// <summary>The level's objects, as its scene file holds them.</summary>
     static void Build()
     {
@@ -296,23 +318,7 @@ public static class Level
         likes.player = player;
         p.AddComponent<KnockB>().knockbackForce = 3000;
 
-        // the fish, its patrol and its timed charge
-        var fishObject = Box("Fish", new Vector2(40f, 3f), new Vector2(1f, 0.5f), "Enemy", HookableLayer, true);
-        fishObject.AddComponent<Animator>();
-        var fishBody = fishObject.AddComponent<Rigidbody2D>();
-        fishBody.gravityScale = 0f;
-        fishBody.drag = 3f;
-        var patrol = fishObject.AddComponent<PointPatrol>();
-        patrol.target = p;
-        patrol.data = fish;
-        patrol.patrolPoints = new List<Vector3> { new Vector3(36f, 3f), new Vector3(44f, 3f) };
-        var attack = fishObject.AddComponent<ChargedAttack>();
-        attack.target = p;
-        attack.data = fish;
-        attack.chargeForce = 6000f;
-        attack.audioManager = audio;
-        AddTimer(fishObject, "Charge", 1f, 0, attack.Charge);
-        AddTimer(fishObject, "Cooldown", 2f, 0, attack.Cooldown);
+        Fish(p, fish, audio, new Vector2(40f, 3f));
 
         // the level's finish event shows the win image
         var listener = Make("FinishListener", Vector2.zero).AddComponent<GameEventListener>();

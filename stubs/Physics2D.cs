@@ -333,12 +333,9 @@ namespace UnityEngine
                     if (depth <= -skin || (!da && !db)) continue;
                     var va = ra ? ra.velocity : Vector2.zero;
                     var vb = rb ? rb.velocity : Vector2.zero;
-                    if (depth > 0f)
-                    {
-                        var share = da && db ? 0.5f : 1f;
-                        if (da) Separate(ra, n, depth * share);
-                        if (db) Separate(rb, -n, depth * share);
-                    }
+                    var share = da && db ? 0.5f : 1f;
+                    if (da) Separate(ra, n, Math.Max(depth, 0f) * share);
+                    if (db) Separate(rb, -n, Math.Max(depth, 0f) * share);
                     nowTouching.Add((a, b));
                     var name = touching.Contains((a, b)) ? "OnCollisionStay2D" : "OnCollisionEnter2D";
                     messages.Add((a, name, new Collision2D { collider = b, otherCollider = a, relativeVelocity = vb - va }));
