@@ -22,8 +22,8 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity;
-        public float angularVelocity;
+        [NonSerialized] public Vector2 velocity;
+        [NonSerialized] public float angularVelocity;
         public float gravityScale = 1f;
         public float mass = 1f;
         public float drag;
