@@ -180,7 +180,10 @@ public class LevelTests
         Assert.Equal(GameObject.Find("CameraTarget").transform, trackcam.Follow);
         Assert.False(Level.cutscene.IsTrue);
 
-        Level.cutscene.IsTrue = true;
+        var signals = new GameObject("Signals").AddComponent<OnOffCut>();
+        signals.showCutScene = Level.cutscene;
+        signals.OnCutScene();
+        Assert.True(Level.cutscene.IsTrue);
         trackcam.Priority = 1;
         timeline.Play();
         timeline.Stop();

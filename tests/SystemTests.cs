@@ -44,6 +44,8 @@ public class SystemTests
 
         looped.StopAudio("Hum");
         Assert.False(humSource.isPlaying);
+        new GameObject("Button").AddComponent<PlaySound>().PlaySpecifiedSound(jump.clip);
+        Assert.Equal("JumpClip", AudioSource.heard[3]);
 
         var output = new StringWriter();
         var console = Console.Out;
@@ -58,7 +60,7 @@ public class SystemTests
             Console.SetOut(console);
         }
         Assert.Equal("Audio: Roar NOT FOUND.\nLooped: Roar NOT FOUND.\n", output.ToString().Replace("\r", ""));
-        Assert.Equal(3, AudioSource.heard.Count);
+        Assert.Equal(4, AudioSource.heard.Count);
     }
 
     [Fact]
