@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using static EnemyTests;
+using static Play;
 
 /// <summary>J12 the angler boss fight, J13 the chase boss.</summary>
 public class BossTests

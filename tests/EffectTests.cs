@@ -1,6 +1,6 @@
 using UnityEngine;
 using Xunit;
-using static EnemyTests;
+using static Play;
 
 /// <summary>J19 camera and effects, in the example's level.</summary>
 public class EffectTests
@@ -30,7 +30,7 @@ public class EffectTests
             var black = bars.AddComponent<BlackBars>();
             (black.topBar, black.botBar, black.displacement) = (Level.Make("Top", new Vector2(0f, 6f)).transform, Level.Make("Bot", new Vector2(0f, -6f)).transform, 2f);
         });
-        MovementTests.Aim(new Vector2(10f, 8f));
+        Aim(new Vector2(10f, 8f));
         Level.Run(2);
         var target = GameObject.Find("CameraTarget").transform.position;
         Assert.True(Vector2.Distance(((Vector2)player.transform.position + new Vector2(10f, 8f)) / 2f, target) < 0.1f);

@@ -1,30 +1,12 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>J8 fish, J9 other enemies, J10 car.</summary>
 public class EnemyTests
 {
     public EnemyTests() { Host.Clear(); }
-
-    internal static bool RunUntil(Func<bool> done, int frames)
-    {
-        for (int i = 0; i < frames && !done(); i++) Level.Run(1);
-        return done();
-    }
-
-    internal static AudioManager Audio(params string[] names)
-    {
-        var audio = new GameObject("Audio", typeof(AudioSource)).AddComponent<AudioManager>();
-        audio.sounds = Array.ConvertAll(names, n =>
-        {
-            var s = ScriptableObject.CreateInstance<SoundScriptableObject>();
-            s.soundName = n;
-            s.clip = new AudioClip { name = n };
-            return s;
-        });
-        return audio;
-    }
 
     [Fact]
     public void TheFishPatrolsItsPointsThenFollowsChargesAndCoolsDown()

@@ -1,9 +1,9 @@
-using System;
 using Cinemachine;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 /// <summary>J5 damage, death and respawn, J6 level flow, J7 likes, in the example's level.</summary>
 public class LevelTests
@@ -11,22 +11,6 @@ public class LevelTests
     static GameObject Player => GameObject.FindWithTag("Player");
     static PlayerData Data => Level.player;
     static string Health => GameObject.Find("Health").GetComponent<Animator>().State(0);
-
-    static void PlayLevel()
-    {
-        Level.Start();
-        Host.Hold(KeyCode.E);
-        Level.Run(5);
-        Host.Hold();
-        Level.Run(20);
-        AudioSource.heard.Clear();
-    }
-
-    static bool RunUntil(Func<bool> done, int frames = 200)
-    {
-        for (int i = 0; i < frames && !done(); i++) Level.Run(1);
-        return done();
-    }
 
     static void RunInto(string tag)
     {
@@ -38,7 +22,7 @@ public class LevelTests
     [Fact]
     public void SpikesTakeTheLikesFirstThenHealthAndARespawnReloadsTheLevelAtTheSpawnPoint()
     {
-        PlayLevel();
+        StartLevel();
         Data.score = 2;
         RunInto("Spikes");
         Assert.True(RunUntil(() => Data.respawn));
@@ -72,7 +56,7 @@ public class LevelTests
     [Fact]
     public void TheFishsTouchAndAFallBelowTheBoundsHurt()
     {
-        PlayLevel();
+        StartLevel();
         var fish = GameObject.Find("Fish");
         Player.transform.position = fish.transform.position;
         Level.Run(1);
@@ -80,7 +64,7 @@ public class LevelTests
         Assert.True(Data.respawn);
         Assert.Contains("Scared", AudioSource.heard);
 
-        PlayLevel();
+        StartLevel();
         Data.score = 3;
         Player.transform.position = new Vector2(-60f, 0f);
         Assert.True(RunUntil(() => Data.respawn));
@@ -91,7 +75,7 @@ public class LevelTests
     [Fact]
     public void HurtOnceSavedTheStarThePlayerStaysAndBlinks()
     {
-        PlayLevel();
+        StartLevel();
         Data.saved = true;
         Player.GetComponent<Triggers>().Damaged();
         Assert.False(Data.respawn);
@@ -108,7 +92,7 @@ public class LevelTests
     [Fact]
     public void AtHealthZeroTheGameIsOver()
     {
-        PlayLevel();
+        StartLevel();
         Data.health = 1;
         Player.GetComponent<Triggers>().Damaged();
         Assert.Equal("PlayerDeath", Player.GetComponent<Animator>().State(0));
@@ -127,7 +111,7 @@ public class LevelTests
     [Fact]
     public void GodModeTakesNoDamageAndTheGrapplingPlayerKillsEnemies()
     {
-        PlayLevel();
+        StartLevel();
         Host.Hold(KeyCode.G);
         Level.Run(1);
         Assert.True(Data.god && Data.invulnerable);
@@ -144,10 +128,10 @@ public class LevelTests
         Assert.False(Data.god);
         Assert.Equal(Color.white, Player.GetComponent<SpriteRenderer>().color);
 
-        PlayLevel();
+        StartLevel();
         fish = GameObject.Find("Fish");
         Player.transform.position = new Vector2(fish.transform.position.x, 0.5f);
-        MovementTests.Aim(fish.transform.position);
+        Aim(fish.transform.position);
         Level.Run(1);
         Host.Hold(KeyCode.Mouse0);
         Level.Run(1);
@@ -194,7 +178,7 @@ public class LevelTests
     [Fact]
     public void TheCheckpointTheStarAndTheExitMoveTheLevelOn()
     {
-        PlayLevel();
+        StartLevel();
         GameObject check = null;
         Host.Build(() =>
         {
@@ -238,7 +222,7 @@ public class LevelTests
     [Fact]
     public void TheSaveCamStopsThePlayerAndTakesTheCamera()
     {
-        PlayLevel();
+        StartLevel();
         GameObject saveCam = null;
         Host.Build(() =>
         {
@@ -258,7 +242,7 @@ public class LevelTests
     [Fact]
     public void ALikeFliesToTheScoreDisplayAndThenCounts()
     {
-        PlayLevel();
+        StartLevel();
         var like = GameObject.FindWithTag("Likes");
         RunInto("Likes");
         Assert.True(RunUntil(() => !like));

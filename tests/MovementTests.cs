@@ -1,6 +1,7 @@
 using Cinemachine;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>J1 run and jump, J2 grapple hook, J3 rope swing, J4 slope slide.</summary>
 public class MovementTests
@@ -9,26 +10,10 @@ public class MovementTests
     static Rigidbody2D Body => Player.GetComponent<Rigidbody2D>();
     static Animator Animator => Player.GetComponent<Animator>();
 
-    /// <summary>The level from its start, the intro skipped with E, the player on the ground.</summary>
-    static void PlayLevel()
-    {
-        Level.Start();
-        Host.Hold(KeyCode.E);
-        Level.Run(5);
-        Host.Hold();
-        Level.Run(20);
-    }
-
-    internal static void Aim(Vector2 world)
-    {
-        var view = Camera.main.WorldToViewportPoint(world);
-        Host.Mouse(new Vector3(view.x * Screen.width, view.y * Screen.height));
-    }
-
     [Fact]
     public void DRunsAlongTheGroundAndWJumpsAndLandsBack()
     {
-        PlayLevel();
+        StartLevel();
         Assert.True(Level.player.grounded);
         Assert.Equal(0.5f, Player.transform.position.y, 2);
 
@@ -57,7 +42,7 @@ public class MovementTests
     [Fact]
     public void FallingSwitchesGravityVelocityStaysWithinItsLimitsAndSEndsASlide()
     {
-        PlayLevel();
+        StartLevel();
         Body.velocity = new Vector2(50f, 50f);
         Level.Run(1);
         Assert.Equal(10f, Body.velocity.x, 3);
@@ -89,7 +74,7 @@ public class MovementTests
     [Fact]
     public void TheHookHangsThePlayerOnTheRopeAndSpacePullsItUpToTheBlock()
     {
-        PlayLevel();
+        StartLevel();
         var joint = Player.GetComponent<DistanceJoint2D>();
         var hook = GameObject.Find("Hook").GetComponent<SpriteRenderer>();
         var block = GameObject.Find("HookBlock");
@@ -137,7 +122,7 @@ public class MovementTests
     [Fact]
     public void AMissThrowsTheHookOutAndBackAndLettingGoReleasesTheSwingWithABoost()
     {
-        PlayLevel();
+        StartLevel();
         var hook = GameObject.Find("Hook").GetComponent<SpriteRenderer>();
         Aim(new Vector2(-6f, 6f));
         Level.Run(1);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Xunit;
-using static EnemyTests;
+using static Play;
 
 /// <summary>J11 platforms.</summary>
 public class PlatformTests

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using static EnemyTests;
+using static Play;
 
 /// <summary>J14 menus and pause, J15 scene screens, J16 tutorial.</summary>
 public class ScreenTests
