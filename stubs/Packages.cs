@@ -31,7 +31,6 @@ namespace UnityEngine
     {
         public bool allowSceneActivation = true;
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
     }
 }
 
@@ -94,7 +93,6 @@ namespace UnityEngine.SceneManagement
             active = new Scene { name = name, buildIndex = build.IndexOf(name) };
             using (Host.Deferred()) sceneLoaded?.Invoke(active, LoadSceneMode.Single);
             op.progress = 1f;
-            op.isDone = true;
         }
     }
 }

@@ -147,18 +147,15 @@ namespace UnityEngine
         public float distance;
 
         public Transform transform => collider ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider ? collider.attachedRigidbody : null;
     }
 
     public class Collision2D
     {
         public Collider2D collider;
-        public Collider2D otherCollider;
         public Vector2 relativeVelocity;
 
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics2D
@@ -193,11 +190,6 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
             return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
-        {
-            return Raycast(origin, direction, distance, DefaultRaycastLayers);
         }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
@@ -338,15 +330,15 @@ namespace UnityEngine
                     if (db) Separate(rb, -n, Math.Max(depth, 0f) * share);
                     nowTouching.Add((a, b));
                     var name = touching.Contains((a, b)) ? "OnCollisionStay2D" : "OnCollisionEnter2D";
-                    messages.Add((a, name, new Collision2D { collider = b, otherCollider = a, relativeVelocity = vb - va }));
-                    messages.Add((b, name, new Collision2D { collider = a, otherCollider = b, relativeVelocity = va - vb }));
+                    messages.Add((a, name, new Collision2D { collider = b, relativeVelocity = vb - va }));
+                    messages.Add((b, name, new Collision2D { collider = a, relativeVelocity = va - vb }));
                 }
             }
             foreach (var (a, b) in touching)
             {
                 if (nowTouching.Contains((a, b)) || !a.gameObject || !b.gameObject) continue;
-                messages.Add((a, "OnCollisionExit2D", new Collision2D { collider = b, otherCollider = a }));
-                messages.Add((b, "OnCollisionExit2D", new Collision2D { collider = a, otherCollider = b }));
+                messages.Add((a, "OnCollisionExit2D", new Collision2D { collider = b }));
+                messages.Add((b, "OnCollisionExit2D", new Collision2D { collider = a }));
             }
             touching = nowTouching;
             overlapping = nowOverlapping;

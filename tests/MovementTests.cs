@@ -213,7 +213,7 @@ public class MovementTests
         Host.Build(() =>
         {
             var slope = Level.Box("Slope", new Vector2(0f, 0f), new Vector2(30f, 1f), "Untagged", 6, false);
-            slope.transform.rotation = Quaternion.Euler(0f, 0f, -30f);
+            slope.transform.rotation = Quaternion.AngleAxis(-30f, Vector3.forward);
             Level.Box("Floor", new Vector2(30f, -8f), new Vector2(40f, 1f), "Untagged", 6, false);
             barrier = Level.Box("Barrier", new Vector2(40f, -6.5f), new Vector2(1f, 2f), "Untagged", 0, false);
             barrier.AddComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeAll;
