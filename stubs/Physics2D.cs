@@ -301,6 +301,7 @@ namespace UnityEngine
             }
 
             var colliders = Colliders(~0);
+            var bodies = colliders.ConvertAll(c => c.attachedRigidbody);
             var nowTouching = new HashSet<(Collider2D, Collider2D)>();
             var nowOverlapping = new HashSet<(Collider2D, Collider2D)>();
             var messages = new List<(Collider2D to, string name, object arg)>();
@@ -309,7 +310,7 @@ namespace UnityEngine
                 for (int k = i + 1; k < colliders.Count; k++)
                 {
                     Collider2D a = colliders[i], b = colliders[k];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodies[i], rb = bodies[k];
                     if ((!ra && !rb) || ra == rb) continue;
                     var depth = Overlap(a, b, out var n);
                     if (a.isTrigger || b.isTrigger)
