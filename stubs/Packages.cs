@@ -143,14 +143,28 @@ namespace UnityEngine.Playables
     {
         public PlayState state { get; private set; }
 
+        /// <summary>Host: the length of the timeline asset, in seconds, set as the asset would set it.</summary>
+        public double duration;
+
+        double time;
+
         public event Action<PlayableDirector> stopped;
 
         public void Play() { state = PlayState.Playing; }
 
         public void Stop()
         {
+            time = 0;
             state = PlayState.Paused;
             stopped?.Invoke(this);
+        }
+
+        /// <summary>While it plays its time runs with the game's; at the timeline's end it stops.</summary>
+        internal void Advance()
+        {
+            if (state != PlayState.Playing) return;
+            time += Time.deltaTime;
+            if (time >= duration) Stop();
         }
     }
 }

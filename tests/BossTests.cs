@@ -140,6 +140,8 @@ public class BossTests
         Assert.True(RunUntil(() => !car.GetComponent<Collider2D>().enabled, 600));
         Assert.Equal(RigidbodyConstraints2D.None, car.GetComponent<Rigidbody2D>().constraints);
         Assert.True(RunUntil(() => wall.GetComponent<SpriteRenderer>().sprite == sprites[1], 300));
+        Level.Run(1);
+        Assert.Equal(30f, boss.GetComponent<Rigidbody2D>().velocity.x, 3); // the wall's push and the knock, both away from the wall
         Assert.Contains("WallBang", AudioSource.heard);
         Assert.InRange(feedback.transform.position.x, 5f, 9f);
         Assert.True(RunUntil(() => bar.GetComponent<Slider>().value == 2f, 50));
@@ -205,26 +207,29 @@ public class BossTests
             player.AddComponent<Rigidbody2D>().isKinematic = true;
             bossObject = Level.Box("ChaseBoss", new Vector2(110f, 0f), new Vector2(2f, 2f), "Boss", 0, true);
             bossObject.AddComponent<Rigidbody2D>().gravityScale = 0f;
+            var start = bossObject.AddComponent<BossStart>();
             var b1 = bossObject.AddComponent<BossBehaviour1>();
             (b1.cooldown, b1.midSpd, b1.farSpd, b1.windSpd) = (3f, 500f, 800f, 100f);
             var b2 = bossObject.AddComponent<BossBehaviour2>();
             (b2.lowSpd, b2.midSpd, b2.topSpd, b2.chargeSpd, b2.cooldown) = (300f, 400f, 600f, 2000f, 2f);
-            var start = bossObject.AddComponent<BossStart>();
             Transform Point(string name, float x) => Level.Make(name, new Vector2(x, 0f), typeof(SpriteRenderer)).transform;
             (start.startPoint, start.endPoint, start.startPoint2, start.spawn2) = (Point("Start", 90f), Point("End", 20f), Point("Start2", 10f), Point("Spawn2", 40f));
             start.playerInstance = data;
         });
         var body = bossObject.GetComponent<Rigidbody2D>();
         player.transform.position = new Vector2(85f, 0f);
-        Level.Run(20);
+        Level.Run(200);
         Assert.False(bossObject.GetComponent<SpriteRenderer>().enabled || GameObject.Find("Start").GetComponent<SpriteRenderer>().enabled);
         Assert.Equal(110f, bossObject.transform.position.x);
 
         data.saved = true;
         Level.Run(2);
         Assert.True(bossObject.GetComponent<SpriteRenderer>().enabled && bossObject.GetComponent<Collider2D>().enabled);
+        var shown = Time.time;
         Level.Run(10);
         Assert.Equal(-10f, body.velocity.x, 3);
+        Assert.True(RunUntil(() => body.velocity.x > -5f, 200)); // the first charge winds up its cooldown after the boss appears
+        Assert.InRange(Time.time - shown, 3f, 3.1f);
         player.transform.position = new Vector2(150f, 0f);
         Level.Run(1);
         Assert.Equal(180f, bossObject.transform.position.x, 0);
@@ -243,5 +248,9 @@ public class BossTests
         Level.Run(3);
         Assert.True(body.velocity.x < 0f);
         Assert.True(RunUntil(() => body.velocity.x < -39f, 300));
+        Assert.True(RunUntil(() => body.velocity.x > -39f, 100));
+        var ended = Time.time;
+        Assert.True(RunUntil(() => Mathf.Abs(body.velocity.x) > 39f, 400));
+        Assert.True(body.velocity.x > 39f && Time.time - ended >= 2f);
     }
 }

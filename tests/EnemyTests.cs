@@ -85,10 +85,13 @@ public class EnemyTests
             cloud = Level.Make("Float", new Vector2(3f, 5f));
             cloud.AddComponent<FloatCol>().yDisplacement = 2f;
         });
-        float jellyMin = 5f, jellyMax = 5f, cloudMin = 5f, cloudMax = 5f;
+        float jellyMin = 5f, jellyMax = 5f, cloudMin = 5f, cloudMax = 5f, jellyLast = 5f;
+        int jellyRises = 0;
         for (int i = 0; i < 400; i++)
         {
             Level.Run(1);
+            if (jellyLast < 5f && jelly.transform.position.y >= 5f) jellyRises++;
+            jellyLast = jelly.transform.position.y;
             jellyMin = Math.Min(jellyMin, jelly.transform.position.y);
             jellyMax = Math.Max(jellyMax, jelly.transform.position.y);
             cloudMin = Math.Min(cloudMin, cloud.transform.position.y);
@@ -96,6 +99,7 @@ public class EnemyTests
         }
         Assert.InRange(jellyMin, 4f, 4.05f);
         Assert.InRange(jellyMax, 5.95f, 6f);
+        Assert.True(jellyRises >= 3);
         Assert.InRange(cloudMin, 3f, 3.01f);
         Assert.InRange(cloudMax, 6.99f, 7f);
         jelly.GetComponent<Flying>().DestroyObject();
@@ -122,6 +126,8 @@ public class EnemyTests
         player.transform.position = new Vector2(5f, 0.5f);
         Assert.True(RunUntil(() => thwamp.transform.position.y < 0.1f, 100));
         Assert.True(RunUntil(() => thwamp.transform.position.y == 6f, 150));
+        Level.Run(60);
+        Assert.Equal(new Vector3(0f, 6f), thwamp.transform.position);
     }
 
     [Fact]

@@ -121,6 +121,9 @@ public class LevelTests
         Level.Run(1);
         Assert.Equal(3, Data.health);
         Assert.Equal("FishDeath", fish.GetComponent<Animator>().State(0));
+        Player.transform.position = GameObject.FindWithTag("Likes").transform.position;
+        Level.Run(1);
+        Assert.Empty(Host.errors);
         Host.Hold();
         Level.Run(1);
         Host.Hold(KeyCode.G);
@@ -143,10 +146,16 @@ public class LevelTests
         Assert.Equal("FishDeath", fish.GetComponent<Animator>().State(0));
         Assert.Contains("EnemyDeath", AudioSource.heard);
         Assert.True(RunUntil(() => !fish));
+        Host.Hold(KeyCode.G);
+        Level.Run(1);
+        Player.transform.position = GameObject.FindWithTag("Star").transform.position;
+        Level.Run(1);
+        Assert.True(Data.god && Data.saved);
+        Assert.Empty(Host.errors);
     }
 
     [Fact]
-    public void TheIntroPlaysOnAFirstLoadAndESkipsIt()
+    public void TheIntroPlaysOnAFirstLoadEndsByItselfAndESkipsIt()
     {
         Level.Start();
         var timeline = GameObject.Find("Timeline").GetComponent<PlayableDirector>();
@@ -156,12 +165,11 @@ public class LevelTests
         Assert.Equal(GameObject.FindWithTag("Star").transform, trackcam.Follow);
         Assert.Equal(1, trackcam.Priority);
         Assert.Equal(new[] { "CameraOn" }, AudioSource.heard);
-
-        Host.Hold(KeyCode.E);
-        Level.Run(1);
+        Level.Run(140);
+        Assert.Equal(PlayState.Playing, timeline.state);
+        Level.Run(10);
         Assert.Equal(PlayState.Paused, timeline.state);
         Assert.Equal(10, trackcam.Priority);
-        Assert.Equal(GameObject.Find("CameraTarget").transform, trackcam.Follow);
         Assert.False(Level.cutscene.IsTrue);
 
         var signals = new GameObject("Signals").AddComponent<OnOffCut>();
@@ -170,8 +178,11 @@ public class LevelTests
         Assert.True(Level.cutscene.IsTrue);
         trackcam.Priority = 1;
         timeline.Play();
-        timeline.Stop();
+        Host.Hold(KeyCode.E);
+        Level.Run(1);
+        Assert.Equal(PlayState.Paused, timeline.state);
         Assert.Equal(10, trackcam.Priority);
+        Assert.Equal(GameObject.Find("CameraTarget").transform, trackcam.Follow);
         Assert.False(Level.cutscene.IsTrue);
     }
 

@@ -165,6 +165,7 @@ public class ScreenTests
         Assert.True(credits.logo.color.a > 0f);
         Level.Run(40);
         Assert.Equal(10f, card.localPosition.y);
+        Assert.Equal(1f, credits.logo.color.a);
         Assert.True(RunUntil(() => card.localPosition.y == 0f, 60));
         Assert.True(RunUntil(() => Scene == "MainMenu", 30));
     }

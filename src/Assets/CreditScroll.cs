@@ -19,6 +19,7 @@ public class CreditScroll : MonoBehaviour
     private float delayCount;
 
     private bool awake;
+    private bool faded;
     // Start is called before the first frame update
     void Start()
     {
@@ -31,6 +32,7 @@ public class CreditScroll : MonoBehaviour
 
     void OnEnable()
     {
+        faded = false;
         if (awake)
         {
             rect.localPosition = startPosition;
@@ -47,7 +49,11 @@ public class CreditScroll : MonoBehaviour
         }
         else
         {
-            StartCoroutine(Fade());
+            if (!faded)
+            {
+                faded = true;
+                StartCoroutine(Fade());
+            }
             if (end)
             {
                 end = false;

@@ -369,7 +369,7 @@ public class Boss : MonoBehaviour
     IEnumerator KnockBack()
     {
         Vector2 relPos = atkPos - wall.position;
-        rb.AddForce(-atkPos.normalized * knockForce);
+        rb.AddForce(relPos.normalized * knockForce);
         yield return new WaitForSeconds(0.3f);
         stop = true;
     }

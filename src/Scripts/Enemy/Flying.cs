@@ -42,7 +42,7 @@ public class Flying : MonoBehaviour
     {
         //Lerp Up Down//
         float duration = 0;
-        while(transform.position != upPos && idle)
+        while(duration < 1f && idle)
         {
             duration += Time.deltaTime * 3;
             transform.position = Vector3.Lerp(downPos, upPos, duration);
@@ -53,7 +53,7 @@ public class Flying : MonoBehaviour
     IEnumerator FlyDown()
     {
         float duration = 0;
-        while (transform.position != downPos && idle)
+        while (duration < 1f && idle)
         {
             duration += Time.deltaTime * 1;
             transform.position = Vector3.Lerp(upPos, downPos, duration);

@@ -54,6 +54,7 @@ public class Thwamp : MonoBehaviour
             transform.position = Vector2.Lerp(oriPos - new Vector2(0, groundDist), oriPos, duration);
             yield return null;
         }
+        stomp = false;
         StartCoroutine(Attack());
     }
 

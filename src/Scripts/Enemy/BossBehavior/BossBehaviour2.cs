@@ -54,6 +54,7 @@ public class BossBehaviour2 : MonoBehaviour
             if(DistanceCheck() <= 25 && attack)
             {
                 attack = false;
+                timer = float.MaxValue;
                 StartCoroutine(AtkSeq());
             }
 
