@@ -216,15 +216,15 @@ public static class Level
         win.transform.SetParent(canvas.transform);
         var particles = Make("Particles", Vector2.zero);
 
-        // the world: ground, a hookable block, likes, spikes, the checkpoint, the star and the exit (the animated ones with an Animator)
+        // the world: ground, a hookable block, likes, spikes, the checkpoint, the star and the exit
         Box("Ground", new Vector2(50f, -0.5f), new Vector2(200f, 1f), "Ground", GroundLayer, false);
         Box("HookBlock", new Vector2(4f, 7f), new Vector2(2f, 1f), "Untagged", HookableLayer, false);
-        Box("Like", new Vector2(3f, 0.5f), new Vector2(0.5f, 0.5f), "Likes", 0, true).AddComponent<Animator>();
-        Box("Like", new Vector2(14f, 0.5f), new Vector2(0.5f, 0.5f), "Likes", 0, true).AddComponent<Animator>();
-        Box("Spawn", new Vector2(10f, 1f), new Vector2(0.5f, 2f), "Spawn", 0, true).AddComponent<Animator>();
+        Box("Like", new Vector2(3f, 0.5f), new Vector2(0.5f, 0.5f), "Likes", 0, true);
+        Box("Like", new Vector2(14f, 0.5f), new Vector2(0.5f, 0.5f), "Likes", 0, true);
+        Box("Spawn", new Vector2(10f, 1f), new Vector2(0.5f, 2f), "Spawn", 0, true);
         Box("Spikes", new Vector2(20f, 0.5f), new Vector2(1f, 1f), "Spikes", 0, false);
-        Box("Star", new Vector2(30f, 0.5f), new Vector2(1f, 1f), "Star", 0, true).AddComponent<Animator>();
-        Box("Exit", new Vector2(60f, 1f), new Vector2(1f, 2f), "Exit", 0, true).AddComponent<Animator>();
+        Box("Star", new Vector2(30f, 0.5f), new Vector2(1f, 1f), "Star", 0, true);
+        Box("Exit", new Vector2(60f, 1f), new Vector2(1f, 2f), "Exit", 0, true);
 
         // the player, its hook, aim cursor and highlight, and the camera that tracks it
         var p = Make("Player", Vector2.zero, typeof(SpriteRenderer), typeof(Animator), typeof(LineRenderer));

@@ -184,7 +184,15 @@ public class BossTests
             (bars.topBar, bars.botBar) = (Level.Make("Top", Vector2.zero).transform, Level.Make("Bottom", Vector2.zero).transform);
             (feedback.boss, feedback.bossBar, feedback.bb, feedback.be, feedback.cutscene) = (bossObject, Level.Make("Bar", Vector2.zero), bars, be, cutscene);
             (feedback.roar, feedback.Explosion, feedback.ActionMusic) = (Sound("Roar"), Sound("Explosion"), Sound("Action"));
+            (feedback.smallDebris, feedback.bigDebris) = (Debris("Small"), Debris("Big"));
         });
+        Level.Run(1);
+        feedback.OffPlayer();
+        var at = feedback.transform.position;
+        feedback.WeakFB();
+        feedback.ChargeSeq();
+        Level.Run(60);
+        Assert.True(at == feedback.transform.position); // the shakes end where they began
         feedback.BossIntro();
         Level.Run(30);
         Host.Hold(KeyCode.E);
@@ -209,7 +217,7 @@ public class BossTests
             bossObject.AddComponent<Rigidbody2D>().gravityScale = 0f;
             var start = bossObject.AddComponent<BossStart>();
             var b1 = bossObject.AddComponent<BossBehaviour1>();
-            (b1.cooldown, b1.midSpd, b1.farSpd, b1.windSpd) = (3f, 500f, 800f, 100f);
+            (b1.cooldown, b1.lowSpd, b1.midSpd, b1.farSpd, b1.windSpd) = (3f, 300f, 500f, 800f, 100f);
             var b2 = bossObject.AddComponent<BossBehaviour2>();
             (b2.lowSpd, b2.midSpd, b2.topSpd, b2.chargeSpd, b2.cooldown) = (300f, 400f, 600f, 2000f, 2f);
             Transform Point(string name, float x) => Level.Make(name, new Vector2(x, 0f), typeof(SpriteRenderer)).transform;

@@ -72,6 +72,10 @@ public class EnemyTests
         }
         Assert.InRange(max, 2.5f, 3f);
         Assert.InRange(min, -3f, -2.5f);
+        Time.timeScale = 0f;
+        var x = enemy.transform.position.x;
+        Level.Run(5);
+        Assert.Equal(x, enemy.transform.position.x);
     }
 
     [Fact]
@@ -175,7 +179,7 @@ public class EnemyTests
         Host.Build(() =>
         {
             new GameObject("Train").AddComponent<TrainController>().tag = "GameController";
-            car = Level.Box("Car", Vector2.zero, new Vector2(3f, 1f), "Untagged", 0, false);
+            car = Level.Box("Car", new Vector2(0f, 2f), new Vector2(3f, 1f), "Untagged", 0, false);
             var body = car.AddComponent<Rigidbody2D>();
             body.gravityScale = 0f;
             body.constraints = RigidbodyConstraints2D.FreezeRotation;
@@ -196,6 +200,7 @@ public class EnemyTests
         Level.Run(50);
         Assert.Equal(250f, cart.CheckSpeed(), 0);
         Assert.True(car.transform.position.x > 0.5f);
+        Assert.Equal(2f, car.transform.position.y, 3);
         Level.Run(60);
         Assert.InRange(cart.CheckSpeed(), 500f, 506f);
         cart.StopMoving();

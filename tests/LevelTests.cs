@@ -65,7 +65,7 @@ public class LevelTests
         Assert.Contains("Scared", AudioSource.heard);
 
         StartLevel();
-        Data.score = 3;
+        (Data.score, Data.saved) = (3, true);
         Player.transform.position = new Vector2(-60f, 0f);
         Assert.True(RunUntil(() => Data.respawn));
         Assert.Equal((0, 2), (Data.score, Data.health));

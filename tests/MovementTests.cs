@@ -98,6 +98,8 @@ public class MovementTests
         Assert.True(joint.distance < rope);
         Assert.True(((Vector2)Player.transform.position - joint.connectedAnchor).magnitude <= joint.distance + 0.01f);
 
+        Host.Build(() => Level.Box("Ledge", Player.transform.position, Vector2.one, "Untagged", Level.PlatformLayer, true));
+        Level.Run(1);
         Host.Hold(KeyCode.Mouse0, KeyCode.Space);
         Level.Run(1);
         Assert.True(Level.player.grappling);
@@ -112,6 +114,7 @@ public class MovementTests
         Assert.True(pulled);
         Assert.False(Level.player.grappling);
         Assert.False(joint.enabled || hook.enabled);
+        Assert.True(Player.GetComponent<Collider2D>().enabled);
 
         Host.Hold();
         Level.Run(1);
@@ -143,9 +146,10 @@ public class MovementTests
         Level.Run(12);
         Assert.True(Level.player.swinging);
         var velocity = Body.velocity;
-        Host.Hold();
+        Host.Hold(KeyCode.S);
         Level.Run(1);
         Assert.False(Level.player.swinging);
+        Assert.Equal(Level.playerDefaults.FallingGravity, Body.gravityScale);
         Assert.False(Player.GetComponent<DistanceJoint2D>().enabled);
         Assert.True(Body.velocity.magnitude > velocity.magnitude);
     }
@@ -157,13 +161,13 @@ public class MovementTests
         var data = ScriptableObject.CreateInstance<PlayerData>();
         data.speed = 8f;
         Host.Set(data, "maxGrappleDistance", 10f);
-        GameObject p = null;
+        GameObject p = null, beam = null;
         Host.Build(() =>
         {
             var cam = Level.Make("Main Camera", Vector2.zero, typeof(Camera));
             cam.tag = "MainCamera";
             Level.Box("Ground", new Vector2(0f, -0.5f), new Vector2(40f, 1f), "Untagged", 6, false);
-            Level.Box("Beam", new Vector2(3f, 6f), new Vector2(2f, 1f), "Untagged", 8, false);
+            beam = Level.Box("Beam", new Vector2(3f, 6f), new Vector2(2f, 1f), "Untagged", 8, false);
             p = Level.Box("Player", new Vector2(0f, 0.5f), Vector2.one, "Player", 7, false);
             p.AddComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeRotation;
             p.AddComponent<LineRenderer>();
@@ -187,6 +191,10 @@ public class MovementTests
         Assert.True(joint.enabled);
         Assert.Equal(5.5f, joint.connectedAnchor.y, 2);
         Assert.Equal(((Vector2)p.transform.position - joint.connectedAnchor).magnitude, joint.distance, 1);
+        var anchor = joint.connectedAnchor;
+        beam.transform.position += Vector3.right;
+        Level.Run(1);
+        Assert.Equal(anchor.x + 1f, joint.connectedAnchor.x, 2);
 
         Host.Hold(KeyCode.Mouse0, KeyCode.D);
         Level.Run(10);

@@ -139,6 +139,8 @@ public class Triggers : MonoBehaviour
 			{
 				player.score = 0;
 			}
+			player.respawn = true;
+			player.health--;
 			Damaged();
 		}
 		if (player.respawn && !animator.GetCurrentAnimatorStateInfo(0).IsName("PlayerRespawn"))
@@ -173,7 +175,7 @@ public class Triggers : MonoBehaviour
 		}
 		else
 		{
-			player.invulnerable = false;
+			player.invulnerable = invulTimer.IsRunning();
 			GetComponent<SpriteRenderer>().color = Color.white;
 		}
 		if (!invulTimer.IsRunning())
@@ -246,7 +248,7 @@ public class Triggers : MonoBehaviour
 			}
 			StartCoroutine(Hit());
 		}
-		if (player.god)
+		if (player.god && collision.CompareTag("Enemy"))
 		{
 			if (collision.gameObject.GetComponent<Flying>() != null)
 			{

@@ -177,15 +177,18 @@ public class CameraFeedBacks : MonoBehaviour
     IEnumerator Shake(float ShakeDuration, float shakeAmount, float decreaseAmount)
     {
         float shakeDuration = ShakeDuration;
+        Vector3 offset = Vector3.zero;
     
         while (shakeDuration > 0)
         {
             shakeDuration -= Time.deltaTime * decreaseAmount;
-            cam.position += (Random.insideUnitSphere * shakeAmount);
+            cam.position -= offset;
+            offset = Random.insideUnitSphere * shakeAmount;
+            cam.position += offset;
             yield return null;
         }
         
-        cam.localPosition = cam.position;
+        cam.position -= offset;
         yield return null;
     }
     
@@ -475,6 +478,7 @@ public class CameraFeedBacks : MonoBehaviour
     IEnumerator ChargeShake(float ShakeDuration, float shakeAmount, float decreaseAmount)
     {
         float shakeDuration = ShakeDuration;
+        Vector3 offset = Vector3.zero;
         
         roar.time = .2f;
         roar.Play();
@@ -504,11 +508,13 @@ public class CameraFeedBacks : MonoBehaviour
         while (shakeDuration > 0)
         {
             shakeDuration -= Time.deltaTime * decreaseAmount;
+            cam.position -= offset;
+            offset = Random.insideUnitSphere * shakeAmount;
             cam.position = new Vector3(cam.position.x, cam.position.y, cam.position.z)
-                           + (Random.insideUnitSphere * shakeAmount);
+                           + offset;
             yield return null;
         }
-        cam.localPosition = new Vector3(cam.position.x, cam.position.y, cam.position.z);
+        cam.position -= offset;
         yield return null;
     }
 

@@ -69,7 +69,7 @@ public class CreditScroll : MonoBehaviour
         while(duration < 1f)
         {
             duration += (Time.unscaledDeltaTime * fadeSpd);
-            logo.color = Vector4.Lerp(startColor,new Vector4(255,255,255,1f),duration);
+            logo.color = Vector4.Lerp(startColor,new Vector4(1f,1f,1f,1f),duration);
             yield return null;
         }
     }

@@ -46,9 +46,9 @@ public class MovementWithAcceleration : MonoBehaviour
             externalForce2 = externalForce;
         }
 
-        if (externalForce == Vector2.zero)
+        if (externalForce != Vector2.zero)
         {
-            forceTimer += Time.time + forceCD;
+            forceTimer = Time.time + forceCD;
         }
 
         if (Time.time > forceTimer && externalForce2 != Vector2.zero)
@@ -191,7 +191,7 @@ public class MovementWithAcceleration : MonoBehaviour
     {
         if (rb.velocity.x > maxVelocity.x + externalForce.x)
         {
-            rb.velocity = new Vector2(maxVelocity.x, rb.velocity.y);
+            rb.velocity = new Vector2(maxVelocity.x + externalForce.x, rb.velocity.y);
         }
 
         if (rb.velocity.x < -maxVelocity.x)

@@ -93,6 +93,7 @@ public class Swing : MonoBehaviour
                     playerCollider.enabled = true;
                 }
                 targetPosition = hit.transform.position + (Vector3) targetRelativeDirection;
+                distanceJoint.connectedAnchor = targetPosition;
                 rb.AddForce(new Vector2(Input.GetAxis("Horizontal") * swingForce, 0), ForceMode2D.Impulse);
                 line.SetPosition(0, transform.position);
                 line.SetPosition(1, targetPosition);

@@ -108,7 +108,7 @@ public class Boss : MonoBehaviour
                     atk = true;
                     decisionTimer = Time.time + decisionCD + atkCD + chargeCD;
                 }
-                if (i < 7) // 70%
+                else if (i < 7) // 70%
                 {
                     chaseCount++;
                     chase = true;

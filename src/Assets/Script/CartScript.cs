@@ -33,7 +33,7 @@ public class CartScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (deadZone != 0)
+        if (deadZone != 0 && !stop)
         {
             if (this.transform.position.x >= deadZone)
             {
@@ -59,8 +59,8 @@ public class CartScript : MonoBehaviour
     /// </summary>
     void Run()
     {
-        if(direction) rb.velocity = new Vector3(0,this.transform.position.y,this.transform.position.z) + (Vector3)this.transform.right * speed * Time.deltaTime;
-        else rb.velocity = new Vector3(0, this.transform.position.y, this.transform.position.z) - (Vector3)this.transform.right * speed * Time.deltaTime;
+        if(direction) rb.velocity = (Vector3)this.transform.right * speed * Time.deltaTime;
+        else rb.velocity = -(Vector3)this.transform.right * speed * Time.deltaTime;
     }
 
     /// <summary>

@@ -38,7 +38,6 @@ public class HealthBar : MonoBehaviour
     public void Damaged()
     {
         health--;
-        StartCoroutine(Hurt());
 
         if (health == 2)
         {
@@ -51,6 +50,7 @@ public class HealthBar : MonoBehaviour
             newColor = lowColor;
             StartCoroutine(Danger());
         }
+        StartCoroutine(Hurt());
     }
 
     /// <summary>

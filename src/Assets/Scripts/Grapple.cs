@@ -363,7 +363,7 @@ public class Grapple : MonoBehaviour
             if(failCount >= 1f) 
             {
                 aimCursor.SetActive(showAim);
-                highlight.enabled = true;
+                highlight.enabled = false;
                 hookSprite.enabled = false;
                 line.enabled = false;
                 failCount = 0;
@@ -392,6 +392,7 @@ public class Grapple : MonoBehaviour
             player.speed = originalSpeed;
         }
         player.grappling = false;
+        playerCollider.enabled = true;
         distanceJoint.enabled = false;
         line.enabled = false;
         hookSprite.enabled = false;
@@ -420,6 +421,10 @@ public class Grapple : MonoBehaviour
         if (player.swinging && !player.respawn)
         {
             rb.velocity *= swingBoostMultiplier;
+        }
+        if (player.swinging && Input.GetKey(downKey))
+        {
+            rb.gravityScale = player.FallingGravity;
         }
         player.speed = originalSpeed;
         playerCollider.enabled = true;

@@ -20,6 +20,7 @@ public class OffCol : MonoBehaviour
 
     public void Hitted()
     {
+        StopAllCoroutines();
         StartCoroutine(Hit());
     }
 

@@ -11,8 +11,8 @@ public class PlatformPatrol : MonoBehaviour
 
     RaycastHit2D hit;
 
-    // Update is called once per frame
-    void Update()
+    // FixedUpdate is called at a fixed interval and is independent of frame rate.
+    void FixedUpdate()
     {
 
         transform.position = new Vector3((moveLeft ? transform.position.x - enemy.speed * 0.1f : transform.position.x + enemy.speed * 0.1f),

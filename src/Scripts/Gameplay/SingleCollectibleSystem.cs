@@ -36,7 +36,7 @@ public class SingleCollectibleSystem : MonoBehaviour
     {
         if (collectibleUI)
         {
-            for (int i = 0; i < collectibles.Count; ++i)
+            for (int i = collectibles.Count - 1; i >= 0; --i)
             {
                 collectibles[i].transform.position = Vector3.Lerp(positions[i], collectibleUI.transform.position, timePassed[i] / 1);
                 collectibles[i].transform.localScale = Vector3.Lerp(scales[i], new Vector3(0.1f, 0.1f), timePassed[i] / 1);

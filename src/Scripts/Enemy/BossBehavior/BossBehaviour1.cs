@@ -42,9 +42,9 @@ public class BossBehaviour1 : MonoBehaviour
         {
             playerPosA = playerPos.position;
         }
-        else if (stepCounter % 2 == 2)
+        else if (stepCounter % 2 == 0)
         {
-            playerPosB = playerRb.velocity;
+            playerPosB = playerPos.position;
         }
         ++stepCounter;
     }
@@ -70,7 +70,7 @@ public class BossBehaviour1 : MonoBehaviour
             {
                 if (DistanceCheck() < 15)
                 {
-                    speed = midSpd;
+                    speed = lowSpd;
                 }
                 else if (DistanceCheck() <= 30)
                 {
