@@ -88,13 +88,13 @@ public class Triggers : MonoBehaviour
 		{
 			winImage.SetActive(false);
 		}
-		base.transform.position = player.spawnPoint;
+		transform.position = player.spawnPoint;
 		rb = GetComponent<Rigidbody2D>();
 		animator = GetComponent<Animator>();
 		invulTimer = GetComponent<Timer>().GetTimer("Invul");
 		if (showCutscene.IsTrue && timeline != null)
 		{
-			trackcam.GetComponent<CinemachineVirtualCamera>().Follow = GameObject.FindWithTag("Star").transform;
+			trackcam.Follow = GameObject.FindWithTag("Star").transform;
 			audioManager.PlayAudio("CameraOn");
 			timeline.Play();
 			trackcam.Priority = 1;
@@ -133,7 +133,7 @@ public class Triggers : MonoBehaviour
 
 	private void Update()
 	{
-		if (base.transform.position.y < bottomBounds && !animator.GetCurrentAnimatorStateInfo(0).IsName("PlayerRespawn") && !animator.GetCurrentAnimatorStateInfo(0).IsName("PlayerDeath"))
+		if (transform.position.y < bottomBounds && !animator.GetCurrentAnimatorStateInfo(0).IsName("PlayerRespawn") && !animator.GetCurrentAnimatorStateInfo(0).IsName("PlayerDeath"))
 		{
 			if (player.score > 0)
 			{
@@ -151,7 +151,7 @@ public class Triggers : MonoBehaviour
 		{
 			timeline.Stop();
 			trackcam.Priority = 10;
-			trackcam.GetComponent<CinemachineVirtualCamera>().Follow = trackTarget.transform;
+			trackcam.Follow = trackTarget.transform;
 			showCutscene.IsTrue = false;
 			if (fakeBackground != null)
 			{
@@ -192,7 +192,7 @@ public class Triggers : MonoBehaviour
 			if (player.score > 0)
 			{
 				player.score = 0;
-				UnityEngine.Object.Instantiate(damagedParticleFX, base.transform.position, Quaternion.identity, particlesParent.transform);
+				Instantiate(damagedParticleFX, transform.position, Quaternion.identity, particlesParent.transform);
 			}
 			else
 			{
@@ -262,18 +262,18 @@ public class Triggers : MonoBehaviour
 		if (collision.CompareTag("Star") && !player.saved)
 		{
 			player.saved = true;
-			collision.gameObject.SetActive(value: false);
+			collision.gameObject.SetActive(false);
 			sceneManager.LoadSpecifiedScene("Loading3a");
 		}
 		if (collision.CompareTag("Star"))
 		{
-			collision.gameObject.SetActive(value: false);
+			collision.gameObject.SetActive(false);
 		}
 		if (collision.CompareTag("Exit"))
 		{
 			if (player.saved)
 			{
-				base.gameObject.SetActive(value: false);
+				gameObject.SetActive(false);
 				player.saved = false;
 				sceneManager.LoadSpecifiedScene("CutScene4");
 			}
@@ -284,8 +284,7 @@ public class Triggers : MonoBehaviour
 		}
 		if (collision.CompareTag("Spawn"))
 		{
-			Vector3 position = base.transform.position;
-			player.spawnPoint = position;
+			player.spawnPoint = transform.position;
 		}
 		if (collision.CompareTag("SaveCam"))
 		{
@@ -305,10 +304,10 @@ public class Triggers : MonoBehaviour
 
 	public void AttackFB(GameObject collision)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(attackEffect, collision.transform.position, Quaternion.identity);
-		gameObject.transform.SetParent(null);
+		GameObject effect = Instantiate(attackEffect, collision.transform.position, Quaternion.identity);
+		effect.transform.SetParent(null);
 		StartCoroutine(AtkFB());
-		UnityEngine.Object.Destroy(gameObject, 0.15f);
+		Destroy(effect, 0.15f);
 	}
 
 	public void Damaged()
@@ -318,7 +317,7 @@ public class Triggers : MonoBehaviour
 			player.score = 0;
 			if (!player.respawn)
 			{
-				UnityEngine.Object.Instantiate(damagedParticleFX, base.transform.position, Quaternion.identity, particlesParent.transform);
+				Instantiate(damagedParticleFX, transform.position, Quaternion.identity, particlesParent.transform);
 			}
 			invulTimer.StartTimer();
 			player.invulnerable = true;
@@ -333,7 +332,7 @@ public class Triggers : MonoBehaviour
 			}
 			if (player.health <= 0)
 			{
-				if (base.transform.position.y < bottomBounds)
+				if (transform.position.y < bottomBounds)
 				{
 					GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePosition | RigidbodyConstraints2D.FreezeRotation;
 					trackTarget.percentage = 0f;
@@ -419,7 +418,7 @@ public class Triggers : MonoBehaviour
 
 	public void CenterPlayer()
 	{
-		gameOverParent.SetActive(value: true);
+		gameOverParent.SetActive(true);
 		gameOverParent.GetComponent<Animator>().Play("GameOverMenu");
 	}
 
@@ -453,7 +452,7 @@ public class Triggers : MonoBehaviour
 	private void OnDrawGizmos()
 	{
 		Gizmos.color = Color.red;
-		Gizmos.DrawLine(new Vector3(base.transform.position.x - 50f, bottomBounds, 0f), new Vector3(base.transform.position.x + 50f, bottomBounds, 0f));
+		Gizmos.DrawLine(new Vector3(transform.position.x - 50f, bottomBounds, 0f), new Vector3(transform.position.x + 50f, bottomBounds, 0f));
 	}
 
 	private IEnumerator AtkFB()
