@@ -78,7 +78,7 @@ public class BossEvent : MonoBehaviour
                         bossInPg++;
                         BossChatBox.SetActive(false);
                         bossInText = false; Time.timeScale = 1;
-                        boss.GetComponent<Boss>().StartBehaviour();
+                        boss.StartBehaviour();
                         BossText1.SetActive(false);
                         BossText2.SetActive(false);
                         BossText3.SetActive(false);

@@ -59,8 +59,8 @@ public class CartScript : MonoBehaviour
     /// </summary>
     void Run()
     {
-        if(direction) rb.velocity = (Vector3)this.transform.right * speed * Time.deltaTime;
-        else rb.velocity = -(Vector3)this.transform.right * speed * Time.deltaTime;
+        if(direction) rb.velocity = this.transform.right * speed * Time.deltaTime;
+        else rb.velocity = -this.transform.right * speed * Time.deltaTime;
     }
 
     /// <summary>

@@ -166,9 +166,9 @@ public class Grapple : MonoBehaviour
             if(pew.transform.eulerAngles.z < 80f 
             || pew.transform.eulerAngles.z > 270f) 
             {
-                pew.GetComponent<Animator>().Play("EffectPewRight");
+                pew.Play("EffectPewRight");
             } else {
-                pew.GetComponent<Animator>().Play("EffectPewLeft");
+                pew.Play("EffectPewLeft");
             }
             if (hit.collider != null)
             {

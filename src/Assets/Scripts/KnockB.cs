@@ -35,7 +35,7 @@ public class KnockB : MonoBehaviour
     public void KnockBack(Transform target)
     {
 
-        Vector2 knockVector = (Vector2)(target.position - transform.position);
+        Vector2 knockVector = target.position - transform.position;
 
         rb.velocity = new Vector2(0f, rb.velocity.y);
         if (knockVector.x >= 0)
