@@ -94,7 +94,7 @@ public class PlatformTests
         Host.Hold(KeyCode.W);
         Level.Run(10);
         Assert.Equal(Vector2.zero, player.GetComponent<MovementWithAcceleration>().externalForce);
-        Assert.Equal(Vector2.zero, Host.Get<Vector2>(player.GetComponent<MovementWithAcceleration>(), "externalForce2"));
+        Assert.Equal(Vector2.zero, Host.Get<Vector2>(player.GetComponent<MovementWithAcceleration>(), "lastExternalForce"));
     }
 
     [Fact]

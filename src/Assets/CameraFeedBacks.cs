@@ -139,18 +139,18 @@ public class CameraFeedBacks : MonoBehaviour
 
     void SpawnSmallDebris()
     {
-        Vector3 anarchy = new Vector3(Random.Range(0f, 1f), Random.Range(1.01f, 1.2f), 2f);
-        Vector3 anarchy2 = Camera.main.ViewportToWorldPoint(anarchy);
-        Object debree = Instantiate(smallDebris, anarchy2, Quaternion.identity);
-        Destroy(debree, 15f);
+        Vector3 viewportPos = new Vector3(Random.Range(0f, 1f), Random.Range(1.01f, 1.2f), 2f);
+        Vector3 spawnPos = Camera.main.ViewportToWorldPoint(viewportPos);
+        Object debris = Instantiate(smallDebris, spawnPos, Quaternion.identity);
+        Destroy(debris, 15f);
     }
     
     void SpawnLargeDebris()
     {
-        Vector3 anarchy = new Vector3(Random.Range(0f, 1f), Random.Range(1.2f, 1.6f), 2f);
-        Vector3 anarchy2 = Camera.main.ViewportToWorldPoint(anarchy);
-        Object debree2 = Instantiate(bigDebris, anarchy2, Quaternion.identity);
-        Destroy(debree2, 15f);
+        Vector3 viewportPos = new Vector3(Random.Range(0f, 1f), Random.Range(1.2f, 1.6f), 2f);
+        Vector3 spawnPos = Camera.main.ViewportToWorldPoint(viewportPos);
+        Object debris = Instantiate(bigDebris, spawnPos, Quaternion.identity);
+        Destroy(debris, 15f);
     }
     
     IEnumerator Flash()

@@ -15,7 +15,7 @@ public class MovementWithAcceleration : MonoBehaviour
     public Vector2 externalForce = new Vector2(0, 0);
     private float forceCD = 0.1f;
     private float forceTimer;
-    private Vector2 externalForce2;
+    private Vector2 lastExternalForce;
 
     private Animator animator;
 
@@ -43,7 +43,7 @@ public class MovementWithAcceleration : MonoBehaviour
     {
         if (externalForce != Vector2.zero)
         {
-            externalForce2 = externalForce;
+            lastExternalForce = externalForce;
         }
 
         if (externalForce != Vector2.zero)
@@ -51,9 +51,9 @@ public class MovementWithAcceleration : MonoBehaviour
             forceTimer = Time.time + forceCD;
         }
 
-        if (Time.time > forceTimer && externalForce2 != Vector2.zero)
+        if (Time.time > forceTimer && lastExternalForce != Vector2.zero)
         {
-            externalForce2 = Vector2.zero;
+            lastExternalForce = Vector2.zero;
         }
 
         //check if grounded
@@ -103,7 +103,7 @@ public class MovementWithAcceleration : MonoBehaviour
             if (!animator.GetCurrentAnimatorStateInfo(0).IsName("PlayerDeath"))
             {
                 jumpTime = 0;
-                rb.AddForce(new Vector2(rb.velocity.x, player.JumpForce) + externalForce2);
+                rb.AddForce(new Vector2(rb.velocity.x, player.JumpForce) + lastExternalForce);
                 player.jumping = true;
                 if (!animator.GetCurrentAnimatorStateInfo(0).IsName("PlayerDamaged"))
                 {

@@ -30,8 +30,8 @@ public class Thwamp : MonoBehaviour
     IEnumerator Attack()
     {
         yield return new WaitUntil(() => stomp);
-        float Timer = Time.time + 0.5f;
-        while (Time.time < Timer)
+        float timer = Time.time + 0.5f;
+        while (Time.time < timer)
         {
             transform.position = oriPos + Random.insideUnitCircle * new Vector2(0.3f, 0.3f);
             yield return null;

@@ -42,7 +42,7 @@ public class Splash : MonoBehaviour
             else if (page == 1 && !next) //If page is the second
             {
                 next = true;
-                StartCoroutine(FadeIn2());
+                StartCoroutine(FadeOut());
             }
             timer = Time.time + delay; //Add time
             ++page;
@@ -59,7 +59,7 @@ public class Splash : MonoBehaviour
             yield return null; //Wait for next frame
         }
     }
-    IEnumerator FadeIn2()
+    IEnumerator FadeOut()
     {
         float duration = 0;
         while (duration < 1) //While duration is not equal to 1

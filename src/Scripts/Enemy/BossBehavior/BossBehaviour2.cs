@@ -105,7 +105,7 @@ public class BossBehaviour2 : MonoBehaviour
 
     IEnumerator AtkSeq()
     {
-        float lowspd2 = midSpd;
+        float oriMidSpd = midSpd;
 
         Vector3 direction = Direction();
 
@@ -117,7 +117,7 @@ public class BossBehaviour2 : MonoBehaviour
             yield return null;
         }
 
-        midSpd = lowspd2;
+        midSpd = oriMidSpd;
         timer = Time.time + cooldown;
     }
 }
