@@ -174,9 +174,8 @@ public class CameraFeedBacks : MonoBehaviour
         StartCoroutine(Shake(duration, magnitude, rate));
     }
 
-    IEnumerator Shake(float ShakeDuration, float shakeAmount, float decreaseAmount)
+    IEnumerator Shake(float shakeDuration, float shakeAmount, float decreaseAmount)
     {
-        float shakeDuration = ShakeDuration;
         Vector3 offset = Vector3.zero;
     
         while (shakeDuration > 0)
@@ -475,9 +474,8 @@ public class CameraFeedBacks : MonoBehaviour
         }
     }
     
-    IEnumerator ChargeShake(float ShakeDuration, float shakeAmount, float decreaseAmount)
+    IEnumerator ChargeShake(float shakeDuration, float shakeAmount, float decreaseAmount)
     {
-        float shakeDuration = ShakeDuration;
         Vector3 offset = Vector3.zero;
         
         roar.time = .2f;
@@ -510,8 +508,7 @@ public class CameraFeedBacks : MonoBehaviour
             shakeDuration -= Time.deltaTime * decreaseAmount;
             cam.position -= offset;
             offset = Random.insideUnitSphere * shakeAmount;
-            cam.position = new Vector3(cam.position.x, cam.position.y, cam.position.z)
-                           + offset;
+            cam.position += offset;
             yield return null;
         }
         cam.position -= offset;

@@ -171,7 +171,6 @@ public class Boss : MonoBehaviour
         }
         if (collision.transform.tag == "Player")
         {
-            Vector2 direction = collision.transform.position - this.transform.position;
             collision.gameObject.GetComponent<KnockB>().KnockBack(this.transform);
         }
         if (collision.transform.tag == "SolidWall" && atk && !dead)
