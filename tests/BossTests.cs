@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/// <summary>J12 the angler boss fight, J13 the chase boss.</summary>
+/// <summary>The angler boss fight and the chase boss.</summary>
 public class BossTests
 {
     public BossTests() { Host.Clear(); }

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>J19 camera and effects, in the example's level.</summary>
+/// <summary>Camera and effects, in the example's level.</summary>
 public class EffectTests
 {
     [Fact]

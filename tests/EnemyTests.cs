@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>J8 fish, J9 other enemies, J10 car.</summary>
+/// <summary>Fish, other enemies and the car.</summary>
 public class EnemyTests
 {
     public EnemyTests() { Host.Clear(); }

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static Play;
 
-/// <summary>J5 damage, death and respawn, J6 level flow, J7 likes, in the example's level.</summary>
+/// <summary>Damage, death and respawn, level flow and likes, in the example's level.</summary>
 public class LevelTests
 {
     static GameObject Player => GameObject.FindWithTag("Player");

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>J1 run and jump, J2 grapple hook, J3 rope swing, J4 slope slide.</summary>
+/// <summary>Run and jump, grapple hook, rope swing and slope slide.</summary>
 public class MovementTests
 {
     static GameObject Player => GameObject.FindWithTag("Player");

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>J11 platforms.</summary>
+/// <summary>Platforms.</summary>
 public class PlatformTests
 {
     public PlatformTests() { Host.Clear(); }

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/// <summary>J14 menus and pause, J15 scene screens, J16 tutorial.</summary>
+/// <summary>Menus and pause, scene screens and the tutorial.</summary>
 public class ScreenTests
 {
     public ScreenTests()

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
 
-/// <summary>J17 sound, J18 timer and game events.</summary>
+/// <summary>Sound, timers and game events.</summary>
 public class SystemTests
 {
     public SystemTests() { Host.Clear(); }
